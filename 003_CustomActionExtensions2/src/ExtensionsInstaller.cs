@@ -170,19 +170,19 @@ namespace CustomActionExtensions2
                 EdiFileOpenCommand.Close();
 
                 // set Compliance Editor for all edi file extensions
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.edi", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.270", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.271", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.275", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.276", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.277", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.278", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.820", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.834", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.835", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.837", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.999", null, appId);
-                Registry.SetValue(topKey.Name + @"\Software\Classes\.TA1", null, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.edi", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.270", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.271", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.275", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.276", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.277", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.278", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.820", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.834", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.835", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.837", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.999", String.Empty, appId);
+                Registry.SetValue(topKey.Name + @"\Software\Classes\.TA1", String.Empty, appId);
             }
             catch (System.Security.SecurityException exp)
             {
