@@ -23,7 +23,7 @@ namespace HIPAAReportGenerator
         public List<Stream> Streams = new List<Stream>();
 
         public MemoryStream GenerateWord(Dictionary<string, string> ValuesToReplace, DataTable errors,
-            Template template)
+            Template template = Template.ComplianceCheckSummary)
         {
             MemoryStream file = null;
 
@@ -141,7 +141,7 @@ namespace HIPAAReportGenerator
             return sb.ToString();
         }
         
-        public MemoryStream GenerateExcel(Dictionary<string, DataTable> errors, Template t)
+        public MemoryStream GenerateExcel(Dictionary<string, DataTable> errors, Template t = Template.ComplianceCheckSummary)
         {
             MemoryStream file = null;
 
