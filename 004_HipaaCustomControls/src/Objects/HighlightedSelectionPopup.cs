@@ -43,7 +43,7 @@ namespace HipaaCustomControls.Objects {
             // Only the longest line is measured, so the vertical offset uses one line's height.
             var longestLine = ErrorMsg.Contains(Environment.NewLine)
                 ? ErrorMsg.Split(new[] { Environment.NewLine },
-                    StringSplitOptions.RemoveEmptyEntries).MaxBy(l => l.Length)
+                    StringSplitOptions.RemoveEmptyEntries).MaxBy(l => l.Length).First()
                 : ErrorMsg;
 
             var textSize = TextRenderer.MeasureText(longestLine, ColorizingTransformer._parentControl.Font);
