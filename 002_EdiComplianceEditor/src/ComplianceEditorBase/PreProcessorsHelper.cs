@@ -1,7 +1,10 @@
 using AuroraParser;
+using HIPAABase;
 using HIPAAsuite.AuroraParser.Helpers;
 using HIPAAsuite.Data;
+using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -203,6 +206,55 @@ namespace ComplianceEditorBase
             {
                 // we do have failure in parsing so we generate only TA1
                 AcknowledgementHelper.GenerateTA1Acknowledgements(path, commonHandler.Interchanges, settings, debug);
+            }
+        }
+
+        /// <summary>
+        /// Accepts one file or a directory (its top-level files), like BatchTransactionSets. A
+        /// transaction set whose GS08 or ST03 starts with a standard of the StandardLoopMappings
+        /// setting becomes one set per instance of that standard's first listed loop that is not
+        /// its anchor. Each interchange is written to one file under the folder BatchFile uses.
+        /// </summary>
+        public static void SplitLoopLevel(string path, ApplicationRegSettings settings, bool useCmd)
+        {
+            // For example {"005010X222":{"Anchor":"","Loops":"2000B, 2000C"}} splits an 837P by 2000B.
+            var mappings = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(RegistryBase.GetInstance("HIPAAComplianceEditor").StringValue("StandardLoopMappings"));
+            var loopByStandard = new Dictionary<string, string>();
+            foreach (var mapping in mappings)
+            {
+                mapping.Value.TryGetValue("Anchor", out var anchor);
+                mapping.Value.TryGetValue("Loops", out var loops);
+                var loop = (loops ?? "").Split(',').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0 && l != anchor?.Trim());
+                if (loop != null)
+                {
+                    loopByStandard[mapping.Key] = loop;
+                }
+            }
+
+            var files = File.GetAttributes(path).HasFlag(FileAttributes.Directory) ? Directory.GetFiles(path) : new[] { path };
+            foreach (var file in files)
+            {
+                if (useCmd) Console.WriteLine("Splitting loops of " + file);
+
+                var commonHandler = new CommonEDIHandler();
+                var parser = new LazyParserLite(commonHandler, 512);
+                if (!parser.Parse(file).GetAwaiter().GetResult())
+                {
+                    if (useCmd) Console.WriteLine("No interchange found in " + file);
+                    continue;
+                }
+
+                var fileDumpLocation = Path.Combine(settings.OutputDirectoryForBatching, commonHandler.FileName);
+                Directory.CreateDirectory(fileDumpLocation);
+
+                var countOfFile = 1;
+                foreach (var interchange in commonHandler.Interchanges)
+                {
+                    string fileName = $"{interchange.FileName}-{interchange.ISA.InterchangeControlNumber}-loops-{countOfFile}.edi";
+                    if (useCmd) Console.WriteLine("Writing " + fileName);
+                    File.WriteAllText(Path.Combine(fileDumpLocation, fileName), FileSplitter.SplitTransactionSetsByLoop(interchange, loopByStandard, settings.UpdateICN, settings.UpdateFGCN, settings.UpdateTSCN));
+                    countOfFile += 1;
+                }
             }
         }
 
