@@ -332,7 +332,9 @@ namespace EdiComplianceEditor
                                         //cleanup before reading the file again
                                         GC.Collect();
                                         GC.WaitForPendingFinalizers();
-                                        GC.WaitForFullGCComplete();
+                                        // Mono throws NotImplementedException here; .NET returns at once, as no
+                                        // full-GC notification is registered.
+                                        try { GC.WaitForFullGCComplete(); } catch (NotImplementedException) { }
                                         GC.Collect();
                                         // A file counts as compliant only with zero warning rows.
                                         // Any warning sends it to the non-compliant action.

@@ -13,6 +13,9 @@ namespace HIPAABase
     {
         private static readonly ConcurrentDictionary<string, RegistryBase> _instances = new ConcurrentDictionary<string, RegistryBase>();
 
+        // Mono's registry fails when one thread closes a key another thread has open.
+        private static readonly object _lock = new object();
+
         private readonly string _path;
 
         private RegistryBase(string name)
@@ -27,6 +30,7 @@ namespace HIPAABase
         {
             get
             {
+                lock (_lock)
                 using (var key = Registry.CurrentUser.CreateSubKey(_path))
                 {
                     return key.GetValue(name);
@@ -34,6 +38,7 @@ namespace HIPAABase
             }
             set
             {
+                lock (_lock)
                 using (var key = Registry.CurrentUser.CreateSubKey(_path))
                 {
                     key.SetValue(name, value);

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Registry")]
     public class ExtensionsInstallerTests
     {
         [Fact]

@@ -1,7 +1,5 @@
 using AuroraParser;
-using EdiComplianceEditor.Properties;
 using HIPAABase;
-using HIPAAReportGenerator.Classes;
 using HIPAAsuite.Data;
 using Newtonsoft.Json;
 using System;
@@ -89,6 +87,9 @@ namespace EdiComplianceEditor.Classes
                     EDIVersion = interchange.FunctionalGroups[0].X12VersionString;
                     foreach (EdiError error in validator.Errors)
                     {
+                        // Codes listed in WarningSuppression are skipped while suppression is on.
+                        if (_reg.BooleanValue("IgnoredCodesEnabled") && _reg.StringValue("IgnoredCodesList").Split(',').Contains(error.Code))
+                            continue;
                         // This counts every error across all interchanges, including repeated
                         // ones.
                         uniqueWarningsCount++;
