@@ -43,21 +43,9 @@ namespace AuroraParser
     public partial class ISA
     {
         public Segment Segment;
-        public string AuthorizationInformationQualifier => Segment[1];
-        public string AuthorizationInformation => Segment[2];
-        public string SecurityInformationQualifier => Segment[3];
-        public string SecurityInformation => Segment[4];
-        public string SenderIDQualifier => Segment[5];
         public string SenderID => Segment[6];
-        public string ReceiverIDQualifier => Segment[7];
         public string ReceiverID => Segment[8];
-        public string InterchangeDate => Segment[9];
-        public string InterchangeTime => Segment[10];
-        public string RepetitionSeparator => Segment[11];
-        public string ControlVersionNumber => Segment[12];
         public string InterchangeControlNumber => Segment[13];
-        public string AcknowledgmentRequested => Segment[14];
-        public string UsageIndicator => Segment[15];
     }
 
     /// <summary>
@@ -69,10 +57,7 @@ namespace AuroraParser
         public string FunctionalIdentifierCode => Segment[1];
         public string ApplicationSenderCode => Segment[2];
         public string ApplicationReceiverCode => Segment[3];
-        public string Date => Segment[4];
-        public string Time => Segment[5];
         public string GroupControlNumber => Segment[6];
-        public string ResponsibleAgencyCode => Segment[7];
         public string Version => Segment[8];
     }
 
