@@ -114,7 +114,6 @@ namespace EdiComplianceEditor
                 }
                 // Only files directly in the folder are checked, as on the command line.
                 var checkers = Directory.GetFiles(dialog.SelectedPath).Select(f => new ComplianceChecker(f, Path.GetFileName(f))).ToList();
-                var failed = new ConcurrentBag<ComplianceChecker>();
                 var errors = new ConcurrentBag<string>();
                 var loading = new LoadingScreen(checkers.Count);
                 loading.Show(this);
@@ -127,18 +126,17 @@ namespace EdiComplianceEditor
                     }
                     catch (Exception ex)
                     {
-                        failed.Add(checker);
                         errors.Add(ex.Message);
                     }
                     loading.ReportProgress();
                 })));
                 loading.SafeClose();
-                // A file that could not be checked is named in one message and left out of the reports.
+                // Files that could not be checked are named in one message; the reports list every file, as on the command line.
                 if (!errors.IsEmpty)
                 {
                     HIPAAMessageBox.ShowError(string.Join(Environment.NewLine, errors), "Error");
                 }
-                ReportGeneratorWrapper.GenerateForms(checkers.Except(failed).ToList(), false);
+                ReportGeneratorWrapper.GenerateForms(checkers, false);
             }
         }
 
