@@ -28,7 +28,6 @@ namespace AuroraParser
     /// </summary>
     public partial class SegmentStandard
     {
-        public string ID;
         public Loop ParentLoop;
     }
 
@@ -71,7 +70,6 @@ namespace AuroraParser
         public char ElementSeparator;
         public char CompositeSeparator;
         public char SegmentTerminator;
-        public char RepetitionSeparator;
     }
 
     public partial class FunctionalGroup

@@ -85,7 +85,6 @@ namespace AuroraParser
                 {
                     FileName = Handler.FileName,
                     ElementSeparator = text[pos + 3],
-                    RepetitionSeparator = text[pos + 82],
                     CompositeSeparator = text[pos + 104],
                     SegmentTerminator = text[pos + 105]
                 };
@@ -189,7 +188,7 @@ namespace AuroraParser
 
             public void Add(Segment segment)
             {
-                segment.Standard = new SegmentStandard { ID = segment.ID };
+                segment.Standard = new SegmentStandard();
                 switch (segment.ID)
                 {
                     case "ISA":

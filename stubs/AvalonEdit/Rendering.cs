@@ -9,12 +9,10 @@ using ICSharpCode.AvalonEdit.Rendering;
 namespace ICSharpCode.AvalonEdit.Rendering
 {
     /// <summary>
-    /// Changes the elements a line would be drawn with. The stand-in draws nothing, so nothing
-    /// calls Transform.
+    /// Changes the elements a line would be drawn with; the stand-in draws nothing.
     /// </summary>
     public interface IVisualLineTransformer
     {
-        void Transform(DocumentLine line, IList<VisualLineElement> elements);
     }
 
     /// <summary>
@@ -22,7 +20,6 @@ namespace ICSharpCode.AvalonEdit.Rendering
     /// </summary>
     public class VisualLineElement
     {
-        public int Offset { get; set; }
         public VisualLineElementTextRunProperties TextRunProperties { get; } = new VisualLineElementTextRunProperties();
     }
 
@@ -37,26 +34,15 @@ namespace ICSharpCode.AvalonEdit.Rendering
     }
 
     /// <summary>
-    /// ColorizeLine is called for each line; ChangeLinePart applies an action to the line's
-    /// elements between two document offsets (the end excluded).
+    /// ColorizeLine would be called for each line drawn; the stand-in draws no line, so
+    /// ChangeLinePart has no element to change.
     /// </summary>
     public abstract class DocumentColorizingTransformer : IVisualLineTransformer
     {
-        IList<VisualLineElement> _elements;
-
-        public void Transform(DocumentLine line, IList<VisualLineElement> elements)
-        {
-            _elements = elements;
-            ColorizeLine(line);
-        }
-
         protected abstract void ColorizeLine(DocumentLine line);
 
         protected void ChangeLinePart(int startOffset, int endOffset, Action<VisualLineElement> action)
         {
-            foreach (VisualLineElement element in _elements)
-                if (element.Offset >= startOffset && element.Offset < endOffset)
-                    action(element);
         }
     }
 

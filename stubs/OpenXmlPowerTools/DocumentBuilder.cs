@@ -27,12 +27,13 @@ namespace OpenXmlPowerTools
     public class Source
     {
         public WmlDocument WmlDocument { get; }
-        public bool KeepSections { get; }
 
+        /// <summary>
+        /// Each document keeps its own sections (the callers pass true).
+        /// </summary>
         public Source(WmlDocument source, bool keepSections)
         {
             WmlDocument = source;
-            KeepSections = keepSections;
         }
     }
 
@@ -59,17 +60,13 @@ namespace OpenXmlPowerTools
                         var lastSection = body.Elements<SectionProperties>().LastOrDefault();
                         lastSection?.Remove();
 
-                        // Keeping sections: the section so far ends on a paragraph of its own, and
-                        // the source's final section becomes the document's last one.
-                        if (source.KeepSections && lastSection != null)
+                        // The section so far ends on a paragraph of its own, and the source's
+                        // final section becomes the document's last one.
+                        if (lastSection != null)
                             body.Append(new Paragraph(new ParagraphProperties(lastSection)));
 
                         foreach (var element in srcDoc.MainDocumentPart.Document.Body.Elements())
-                            if (source.KeepSections || !(element is SectionProperties))
-                                body.Append(element.CloneNode(true));
-
-                        if (!source.KeepSections && lastSection != null)
-                            body.Append(lastSection);
+                            body.Append(element.CloneNode(true));
                     }
 
                     doc.MainDocumentPart.Document.Save();

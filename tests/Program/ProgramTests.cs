@@ -1,3 +1,4 @@
+using ComplianceEditorBase;
 using EdiComplianceEditor;
 using EdiComplianceEditor.Classes;
 using HIPAABase;
@@ -108,6 +109,22 @@ namespace Tests
             {
                 Reg["IgnoredCodesEnabled"] = false;
             }
+        }
+
+        // As the editor's File Summary menu item shows the interchanges of the file it checked.
+        [Fact]
+        public async Task SummaryFormShowsEachInterchangeGroupAndTransactionSet()
+        {
+            var checker = new ComplianceChecker(Data("clean837p.x12"), "clean837p.x12");
+            await Task.Run(() => checker.LoadFile(false));
+            Show(new SummaryForm(checker.handler.Interchanges), form =>
+            {
+                var interchange = form.Controls.OfType<Control>().SelectMany(c => c.Controls.OfType<TreeView>()).Single().Nodes.Cast<TreeNode>().Single();
+                Assert.Equal("Interchange 000000001: from SUBMITTERID to RECEIVERID", interchange.Text);
+                var group = interchange.Nodes.Cast<TreeNode>().Single();
+                Assert.Equal("Group 1: 837 005010X222A1", group.Text);
+                Assert.Equal("Transaction set 837 0001: 21 segments", group.Nodes.Cast<TreeNode>().Single().Text);
+            });
         }
 
         // Shows form and closes each message box it raises, as a user pressing OK would.
