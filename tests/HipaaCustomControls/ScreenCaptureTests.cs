@@ -4,6 +4,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
+// Mono's WinForms drives the one X display from each thread that shows a window, and two test
+// threads showing windows at once can crash it: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class ScreenCaptureTests
