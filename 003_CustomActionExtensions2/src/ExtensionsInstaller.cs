@@ -131,9 +131,9 @@ namespace CustomActionExtensions2
                     }
                 }
 
-                EdiFileAssociation.CreateSubKey("DefaultIcon");
-                // The icon key is reopened writable by full path rather than through the handle
-                // CreateSubKey returned. If that fails, the icon is silently left unset and
+                EdiFileAssociation.CreateSubKey("DefaultIcon")?.Close();
+                // The icon key is reopened writable by full path; the handle CreateSubKey returned
+                // is closed at once. If that fails, the icon is silently left unset and
                 // registration continues.
                 RegistryKey deIconValues = topKey.OpenSubKey(@"Software\Classes\" + appId + @"\DefaultIcon", true);
                 if (deIconValues != null)
@@ -142,7 +142,7 @@ namespace CustomActionExtensions2
                     deIconValues.Close();
                 }
             
-                EdiFileAssociation.CreateSubKey(@"shell\open\command");
+                EdiFileAssociation.CreateSubKey(@"shell\open\command")?.Close();
                 // The default value of the program ID key is set to the ID itself.
                 EdiFileAssociation.SetValue("", appId);
                 EdiFileAssociation.Close();
@@ -162,11 +162,11 @@ namespace CustomActionExtensions2
                     }
                 }
 
-                // The open command is the executable path, the clicked file as quoted "%1" so a
-                // path with spaces stays one argument, then the shell-invocation marker. Example:
-                // targetDir "C:\App\" gives C:\App\Compliance_Editor.exe "%1"
+                // The open command is the quoted executable path, the clicked file as quoted "%1",
+                // so paths with spaces stay one argument each, then the shell-invocation marker.
+                // Example: targetDir "C:\App\" gives "C:\App\Compliance_Editor.exe" "%1"
                 // automatic-extension-shell-invocation.
-                EdiFileOpenCommand.SetValue("", targetDir + "Compliance_Editor.exe" + " \"%1\"" + " " + argOpenFile);
+                EdiFileOpenCommand.SetValue("", "\"" + targetDir + "Compliance_Editor.exe\"" + " \"%1\"" + " " + argOpenFile);
                 EdiFileOpenCommand.Close();
 
                 // set Compliance Editor for all edi file extensions

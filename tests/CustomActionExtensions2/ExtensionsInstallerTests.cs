@@ -14,7 +14,7 @@ namespace Tests
         {
             var installer = new ExtensionsInstaller { Context = new InstallContext() };
             installer.Context.Parameters["AllUsers"] = "1";
-            installer.Context.Parameters["targetDir"] = @"C:\Tests\HCE";
+            installer.Context.Parameters["targetDir"] = @"C:\Program Files\HCE";
             var state = new Hashtable();
             installer.Install(state);
             installer.Commit(state);
@@ -22,8 +22,8 @@ namespace Tests
             const string classes = @"HKEY_CURRENT_USER\Software\Classes\";
             Assert.Equal("HIPAASuite.EdiFile.edi", Registry.GetValue(classes + ".837", "", null));
             Assert.Equal("HIPAASuite.EdiFile.edi", Registry.GetValue(classes + ".TA1", "", null));
-            Assert.Equal(@"C:\Tests\HCE\256x256-icon.ico", Registry.GetValue(classes + @"HIPAASuite.EdiFile.edi\DefaultIcon", "", null));
-            Assert.Equal(@"C:\Tests\HCE\Compliance_Editor.exe ""%1"" automatic-extension-shell-invocation",
+            Assert.Equal(@"C:\Program Files\HCE\256x256-icon.ico", Registry.GetValue(classes + @"HIPAASuite.EdiFile.edi\DefaultIcon", "", null));
+            Assert.Equal(@"""C:\Program Files\HCE\Compliance_Editor.exe"" ""%1"" automatic-extension-shell-invocation",
                 Registry.GetValue(classes + @"HIPAASuite.EdiFile.edi\shell\open\command", "", null));
         }
     }
