@@ -13,7 +13,8 @@ namespace HipaaCustomControls
         #region var
         /// <summary>
         /// One-shot flag. Set it before changing dtpDate.Value in code so dtpDate_ValueChanged
-        /// skips rewriting txtDate once; the handler clears it.
+        /// skips rewriting txtDate once; the handler clears it, and txtDateValidating clears it
+        /// too, since setting the value it already holds raises no ValueChanged.
         /// </summary>
         private bool _doNotChangeText = false;
         private readonly char[] _delimiters = new char[] { '/', ' ', '.', '-' };
@@ -178,6 +179,7 @@ namespace HipaaCustomControls
             {
                 _doNotChangeText = true;
                 dtpDate.Value = DateTime.Now;
+                _doNotChangeText = false;
                 return true;
             }
 
@@ -207,6 +209,10 @@ namespace HipaaCustomControls
                     MessageBox.Show(ex.Message, ex.GetType().ToString());
                 txtDate.Text = "";
                 return false;
+            }
+            finally
+            {
+                _doNotChangeText = false;
             }
 
             return true;

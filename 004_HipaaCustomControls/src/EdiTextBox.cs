@@ -170,7 +170,8 @@ namespace HipaaCustomControls
             int startIndex = 0;
             int findWhatLength = _findReplace.FindWhat.Length;
             int index = _textEditor.Text.IndexOf(_findReplace.FindWhat, comparison);
-            while (index >= 0)
+            // Empty search text matches everywhere without advancing, so it replaces nothing.
+            while (index >= 0 && findWhatLength > 0)
             {
                 occurrences++;
                 sb.Append(_textEditor.Text, startIndex, index - startIndex);
@@ -377,9 +378,9 @@ namespace HipaaCustomControls
 
         /// <summary>
         /// value is both the initial text and the result. The result is read whatever button closed
-        /// the form.
+        /// the form; the button is returned.
         /// </summary>
-        private static void InputBox(string title, string promptText, ref string value)
+        private static DialogResult InputBox(string title, string promptText, ref string value)
         {
             System.Windows.Forms.Form form = new Form();
             Label label = new Label();
@@ -416,9 +417,11 @@ namespace HipaaCustomControls
             form.AcceptButton = buttonOk;
             form.CancelButton = buttonCancel;
 
-            form.ShowDialog();
+            DialogResult dialogResult = form.ShowDialog();
 
             value = textBox.Text;
+            form.Dispose();
+            return dialogResult;
         }
         private void menuItemGoto_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -431,7 +434,9 @@ namespace HipaaCustomControls
                 // The prompt starts filled with the last line number.
                 string s = _textEditor.LineCount.ToString();
 
-                InputBox("Go to Line...", "Line number (1 - " + _textEditor.LineCount.ToString() + ")", ref s);
+                // Cancel goes nowhere.
+                if (InputBox("Go to Line...", "Line number (1 - " + _textEditor.LineCount.ToString() + ")", ref s) != DialogResult.OK)
+                    return;
 
                 int lineNum;
                 if (int.TryParse(s, out lineNum))
@@ -455,7 +460,7 @@ namespace HipaaCustomControls
             {
                 _textEditor.ScrollToLine(lineNum);
                 int caretOffset = _textEditor.Document.GetOffset(lineNum, 0);
-                _textEditor.CaretOffset = caretOffset + 1;
+                _textEditor.CaretOffset = caretOffset;
             }
             else
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using HipaaCustomControls;
 using Xunit;
 
@@ -30,6 +32,21 @@ namespace Tests
 
             Assert.Equal(shown, picker.Text);
             Assert.Equal("20240131", picker.FormattedText);
+        }
+
+        // The same date entered again raises no ValueChanged; a date then picked from the drop-down
+        // still shows in the text.
+        [Fact]
+        public void DropDownChoiceAfterTheSameDateShowsInTheText()
+        {
+            var picker = Picker("en-US");
+            picker.Text = "20240131";
+            picker.Text = "01/31/2024";
+
+            var dropDown = (DateTimePicker)typeof(DatePickerWithNull).GetField("dtpDate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picker);
+            dropDown.Value = new DateTime(2024, 2, 15);
+
+            Assert.Equal("02/15/2024", picker.Text);
         }
 
         [Theory]

@@ -21,6 +21,8 @@ namespace HipaaCustomControls.Objects {
         /// coordinates.
         /// </summary>
         public void ShowPopup(Point point) {
+            // The tooltip of the previous call is released before a new one is made.
+            toolTip?.Dispose();
             toolTip = new CustomToolTip {
                 OwnerDraw = true,
                 IsBalloon = true,

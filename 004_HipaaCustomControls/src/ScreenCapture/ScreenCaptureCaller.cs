@@ -109,6 +109,8 @@ namespace HipaaCustomControls.ScreenCapture
         public void Dispose()
         {
             ApiUtil.UnhookWindows(_hookID);
+            // The next caller installs the hook again.
+            _hookID = IntPtr.Zero;
         }
     }
 }
