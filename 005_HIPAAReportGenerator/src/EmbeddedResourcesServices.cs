@@ -18,9 +18,9 @@ namespace HIPAAReportGenerator
         }
 
         /// <summary>
-        /// Returns a copy in memory so the manifest stream can be released at once; the caller owns
-        /// the returned stream. If several names end with the filename, the first one listed is
-        /// used.
+        /// Returns a copy in memory, positioned at its start, so the manifest stream can be released
+        /// at once; the caller owns the returned stream. If several names end with the filename,
+        /// the first one listed is used.
         /// </summary>
         public static MemoryStream GetFileStream(string filename)
         {
@@ -36,6 +36,7 @@ namespace HIPAAReportGenerator
 
             fileStream.Close();
             fileStream.Dispose();
+            memoryStream.Position = 0;
 
             return memoryStream;
         }

@@ -117,10 +117,10 @@ namespace HIPAAReportGenerator
             var sb = new StringBuilder();
 
             // The header holds bare column names, while each data value below is wrapped in double
-            // quotes.
+            // quotes, a quote inside it doubled.
             sb.AppendLine(string.Join(",", errors.Columns.Cast<DataColumn>().Select(s => s.ColumnName)));
 
-            errors.Rows.Cast<DataRow>().ToList().ForEach(r => sb.AppendLine(string.Join(",", r.ItemArray.Select(c => $"\"{c}\""))));
+            errors.Rows.Cast<DataRow>().ToList().ForEach(r => sb.AppendLine(string.Join(",", r.ItemArray.Select(c => $"\"{c.ToString().Replace("\"", "\"\"")}\""))));
 
             return sb.ToString();
         }
@@ -135,7 +135,7 @@ namespace HIPAAReportGenerator
 
             foreach (var errors in errorsList)
             {
-                errors.Rows.Cast<DataRow>().ToList().ForEach(r => sb.AppendLine(string.Join(",", r.ItemArray.Select(c => $"\"{c}\""))));
+                errors.Rows.Cast<DataRow>().ToList().ForEach(r => sb.AppendLine(string.Join(",", r.ItemArray.Select(c => $"\"{c.ToString().Replace("\"", "\"\"")}\""))));
             }
 
             return sb.ToString();
@@ -219,6 +219,7 @@ namespace HIPAAReportGenerator
             // Clone the sheet with contents. Cloned sheet will be add in the end of workbook.
             var newSheetPart = newWorkbookPart.AddPart(thisSheetWorksheetPart);
             var clonedSheetPart = thisWorkbookPart.AddPart(newSheetPart);
+            newDoc.Dispose();
             // SheetId is one more than the current sheet count: a template with one sheet gives
             // the first clone 2 and the next 3.
             var sheet = new Sheet

@@ -106,11 +106,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ResourceNotEmbeddedThrows()
+        public void EmbeddedResourceIsReadByNameAndAMissingOneThrows()
         {
-            var getFileStream = typeof(NativeOpenXMLReportGenerator).Assembly
-                .GetType("HIPAAReportGenerator.EmbeddedResourcesServices").GetMethod("GetFileStream");
+            var services = typeof(NativeOpenXMLReportGenerator).Assembly.GetType("HIPAAReportGenerator.EmbeddedResourcesServices");
+            var getFileStream = services.GetMethod("GetFileStream");
 
+            Assert.StartsWith("PK", (string)services.GetMethod("GetFileString").Invoke(null, new object[] { "compliance check summary.docx" }));
             var ex = Assert.Throws<TargetInvocationException>(() => getFileStream.Invoke(null, new object[] { "missing.docx" }));
             Assert.IsType<FileNotFoundException>(ex.InnerException);
         }
