@@ -1,5 +1,6 @@
 using System;
 using SefFileReader;
+using SefFileReader.SefFileReader.KnownSegments;
 using Xunit;
 
 namespace Tests
@@ -17,6 +18,14 @@ namespace Tests
             Assert.Equal("X12-5010", sef.Header.StandardImplementation);
             Assert.Equal("Health Care Claim: Professional", sef.Header.Description);
             Assert.Equal(new[] { "837", "835" }, sef.SupportedTransactionSets);
+        }
+
+        [Theory]
+        [InlineData("[a[b]c]x", "[a[b]c]")]
+        [InlineData("x[a[b][c]d]x", "[a[b][c]d]")]
+        public void SubstringTillClosingBracketsTakesTheWholeGroup(string input, string group)
+        {
+            Assert.Equal(group, input.SubstringTillClosingBrackets(input.IndexOf('['), '[', ']'));
         }
 
         [Fact]

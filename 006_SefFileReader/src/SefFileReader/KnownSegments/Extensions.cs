@@ -34,11 +34,13 @@ namespace SefFileReader.SefFileReader.KnownSegments
         public static int OccurancesAtRange(this string input, int startIndex, int endIndex, char c) => input.Substring(startIndex, endIndex - startIndex).Count(s => s.Equals(c));
         public static string SubstringTillClosingBrackets(this string input, int startIndex, char opening, char closing)
         {
-            // Counts openings up to the first closing, then takes that many closings; "[a[b]c]"
-            // from 0 gives 2 openings and returns the whole string. Missing a closing makes
-            // Substring throw.
+            // Counts openings up to the first closing, then takes that many closings, and one more
+            // while the range holds more openings; "[a[b]c]" from 0 gives 2 openings and returns
+            // the whole string, as does "[a[b][c]d]". Missing a closing makes Substring throw.
             var cntChars = input.Substring(startIndex,input.IndexOf(closing,startIndex) - startIndex+1).Count(c => c.Equals(opening));
             var closingIndex = input.IndexOfNth(closing, startIndex, cntChars);
+            while (input.OccurancesAtRange(startIndex, closingIndex + 1, opening) > cntChars)
+                closingIndex = input.IndexOfNth(closing, startIndex, ++cntChars);
             return input.Substring(startIndex, closingIndex +1 - startIndex);
         }
 
