@@ -291,7 +291,7 @@ namespace EdiComplianceEditor
                         Console.WriteLine("loop-split Path is empty..");
                         return -1;
                     }
-                    // An exception in loop splitting is printed, and the mode still returns 0.
+                    // An exception in loop splitting is printed, and the mode returns -1.
                     try
                     {
                         PreProcessorsHelper.SplitLoopLevel(path, settings, useCmd: false);
@@ -299,6 +299,7 @@ namespace EdiComplianceEditor
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex.Message);
+                        return -1;
                     }
                     break;
                 default:
@@ -351,9 +352,11 @@ namespace EdiComplianceEditor
                                                 settings.NonCompliantPath);
                                         }
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
-                                        //just for continuity, exceptions are handled inside
+                                        // The other files go on; the failure is logged, and Main
+                                        // then exits with -1.
+                                        EdiEditorLog.Instance.ErrorMessage(ex.Message, checker.ShortFileName);
                                     }
                                 }));
                             }
@@ -409,8 +412,7 @@ namespace EdiComplianceEditor
                     break;
             }
 
-            // Every mode that reaches this point returns 0, including a loop split that failed
-            // with an exception.
+            // Every mode that reaches this point returns 0.
             return 0;
         }
     }
