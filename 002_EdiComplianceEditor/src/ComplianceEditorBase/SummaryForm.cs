@@ -49,8 +49,7 @@ namespace ComplianceEditorBase
             // 
             // helpProvider1
             // 
-            this.helpProvider1.HelpNamespace = "C:\\Users\\DevUser\\source\\repos\\HIPAAsuite2019DotNet\\ComplianceEditorBase\\Help\\HIPAAC" +
-    "omplianceEditor.chm";
+            this.helpProvider1.HelpNamespace = System.IO.Path.Combine(Application.StartupPath, "HIPAAComplianceEditor.chm");
             // 
             // SummaryForm
             // 

@@ -39,8 +39,10 @@ namespace EdiComplianceEditor
                     while ((line = sr.ReadLine()) != null)
                     {
                         line = line.Trim();
-                        // Lines must be non-empty, because Substring(0,1) throws on an empty one.
-                        // A line starting with "(" is a version header.
+                        // An empty line is skipped, because Substring(0,1) throws on it. A line
+                        // starting with "(" is a version header.
+                        if (line.Length == 0)
+                            continue;
                         if (line.Substring(0,1) == "(")
                         {
                             // The version is cut from index 2 up to one character before ")". Any

@@ -186,7 +186,7 @@ namespace EdiComplianceEditor
             // 
             // helpProvider1
             // 
-            helpProvider1.HelpNamespace = "C:\\Users\\devuser\\source\\repos\\HIPAAsuite2019DotNet\\ComplianceEditorBase\\Hel" + "p" + "\\HIPAAComplianceEditor.chm";
+            helpProvider1.HelpNamespace = System.IO.Path.Combine(Application.StartupPath, "HIPAAComplianceEditor.chm");
             // 
             // LoadingScreenIndefinite
             // 
