@@ -1,9 +1,7 @@
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
-using CodePlexDocumentColorizingTransformer = ICSharpCode.AvalonEdit.Rendering.DocumentColorizingTransformer;
 using HipaaCustomControls.Objects;
 using SysWindowsMedia = System.Windows.Media;
-using HighlightedSelection = HipaaCustomControls.Objects.HighlightedSelectionPopup;
 
 namespace HipaaCustomControls
 {
@@ -11,12 +9,12 @@ namespace HipaaCustomControls
     /// Paints a background colour over the document range StartOffset..EndOffset. Each line the
     /// range touches is coloured only over its own part of the range.
     /// </summary>
-    public class ColumnStartEndOffsetHighlighter : CodePlexDocumentColorizingTransformer, IErrorColorizingTransformer
+    public class ColumnStartEndOffsetHighlighter : DocumentColorizingTransformer, IErrorColorizingTransformer
     {
         internal readonly ICSharpCode.AvalonEdit.TextEditor _editor;
         internal readonly EdiTextBox _parentControl;
 
-        internal ColumnStartEndOffsetHighlighter(int StartOffset, int EndOffset, System.Drawing.Color color, HighlightedSelection SelectionPopup, EdiTextBox ediTextBox)
+        internal ColumnStartEndOffsetHighlighter(int StartOffset, int EndOffset, System.Drawing.Color color, HighlightedSelectionPopup SelectionPopup, EdiTextBox ediTextBox)
         {
             _editor = ediTextBox._textEditor;
             _parentControl = ediTextBox;
@@ -34,7 +32,7 @@ namespace HipaaCustomControls
         public int StartOffset { get; }
         public int EndOffset { get; }
         SysWindowsMedia.Color color { get; }
-        public HighlightedSelection SelectionPopup { get; }
+        public HighlightedSelectionPopup SelectionPopup { get; }
 
         protected override void ColorizeLine(DocumentLine line)
         {

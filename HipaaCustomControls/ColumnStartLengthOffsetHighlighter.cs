@@ -1,9 +1,7 @@
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
-using CodePlexDocumentColorizingTransformer = ICSharpCode.AvalonEdit.Rendering.DocumentColorizingTransformer;
 using HipaaCustomControls.Objects;
 using SysWindowsMedia = System.Windows.Media;
-using HighlightedSelection = HipaaCustomControls.Objects.HighlightedSelectionPopup;
 
 namespace HipaaCustomControls
 {
@@ -14,7 +12,7 @@ namespace HipaaCustomControls
     public class ColumnStartLengthOffsetHighlighter : ColumnStartEndOffsetHighlighter
     {
 
-        internal ColumnStartLengthOffsetHighlighter(int StartOffset, int length, System.Drawing.Color color, HighlightedSelection SelectionPopup, EdiTextBox ediTextBox)
+        internal ColumnStartLengthOffsetHighlighter(int StartOffset, int length, System.Drawing.Color color, HighlightedSelectionPopup SelectionPopup, EdiTextBox ediTextBox)
             : base(StartOffset, StartOffset + length, color, SelectionPopup, ediTextBox) { }
     }
 }

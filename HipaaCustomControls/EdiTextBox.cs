@@ -34,9 +34,7 @@ namespace HipaaCustomControls
 
         public void InvokeTextChanged(EventArgs e)
         {
-            // Copied to a local so the delegate cannot change between the null check and the call.
-            var handler = TextChanged;
-            handler?.Invoke(this, e);
+            TextChanged?.Invoke(this, e);
         }
 
         public BorderStyle BorderStyle
@@ -326,10 +324,10 @@ namespace HipaaCustomControls
             _contextMenu.Opened +=
             new System.Windows.RoutedEventHandler(_contextMenu_Opened);
 
-            System.Windows.Controls.MenuItem menuItem = new System.Windows.Controls.MenuItem();
-            menuItem.Header = "Undo";
-            menuItem.Click += new System.Windows.RoutedEventHandler(menuItem_Click);
-            _contextMenu.Items.Add(menuItem);
+            System.Windows.Controls.MenuItem menuItemUndo = new System.Windows.Controls.MenuItem();
+            menuItemUndo.Header = "Undo";
+            menuItemUndo.Click += new System.Windows.RoutedEventHandler(menuItemUndo_Click);
+            _contextMenu.Items.Add(menuItemUndo);
             System.Windows.Controls.Separator sep = new System.Windows.Controls.Separator();
             _contextMenu.Items.Add(sep);
 
@@ -342,10 +340,10 @@ namespace HipaaCustomControls
             menuItemCopy.Click += new System.Windows.RoutedEventHandler(menuItemCopy_Click);
             _contextMenu.Items.Add(menuItemCopy);
 
-            System.Windows.Controls.MenuItem menuItemInsert = new System.Windows.Controls.MenuItem();
-            menuItemInsert.Header = "Paste";
-            menuItemInsert.Click += new System.Windows.RoutedEventHandler(menuItemInsert_Click);
-            _contextMenu.Items.Add(menuItemInsert);
+            System.Windows.Controls.MenuItem menuItemPaste = new System.Windows.Controls.MenuItem();
+            menuItemPaste.Header = "Paste";
+            menuItemPaste.Click += new System.Windows.RoutedEventHandler(menuItemPaste_Click);
+            _contextMenu.Items.Add(menuItemPaste);
             System.Windows.Controls.MenuItem menuItemDelete = new System.Windows.Controls.MenuItem();
             menuItemDelete.Header = "Delete";
             menuItemDelete.Click += new System.Windows.RoutedEventHandler(menuItemDelete_Click);
@@ -459,8 +457,7 @@ namespace HipaaCustomControls
             if (lineNum > 0 && lineNum <= _textEditor.LineCount)
             {
                 _textEditor.ScrollToLine(lineNum);
-                int caretOffset = _textEditor.Document.GetOffset(lineNum, 0);
-                _textEditor.CaretOffset = caretOffset;
+                _textEditor.CaretOffset = _textEditor.Document.GetOffset(lineNum, 0);
             }
             else
             {
@@ -528,10 +525,7 @@ namespace HipaaCustomControls
             }
         }
 
-        /// <summary>
-        /// Bound to the "Paste" item.
-        /// </summary>
-        private void menuItemInsert_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void menuItemPaste_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             _textEditor.Paste();
         }
@@ -546,10 +540,7 @@ namespace HipaaCustomControls
             _textEditor.Cut();
         }
 
-        /// <summary>
-        /// Bound to the "Undo" item.
-        /// </summary>
-        private void menuItem_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void menuItemUndo_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             _textEditor.Undo();
         }

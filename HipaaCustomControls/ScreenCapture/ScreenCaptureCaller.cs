@@ -1,5 +1,3 @@
-using HipaaCustomControls.ScreenCapture;
-
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -59,8 +57,8 @@ namespace HipaaCustomControls.ScreenCapture
             if (nCode >= 0 && wParam == WM_KEYDOWN)
             {
                 int key = Marshal.ReadInt32(lParam);
-                // 73 is the virtual-key code of I; the exact Control match excludes Shift and Alt.
-                if (73 == key && Keys.Control == Control.ModifierKeys)
+                // The exact Control match excludes Shift and Alt.
+                if ((int)Keys.I == key && Keys.Control == Control.ModifierKeys)
                 {
                     var foregroundWindow = ApiUtil.GetForegroundWindow();
                     ApiUtil.GetWindowThreadProcessId(
@@ -69,7 +67,7 @@ namespace HipaaCustomControls.ScreenCapture
                     );
                     // The hook sees keys system-wide, so react only when this process owns the
                     // foreground window.
-                    if (Process.GetCurrentProcess().Id == (long)fPid)
+                    if (Process.GetCurrentProcess().Id == fPid)
                     {
                         ShowScreenCapture();
                     }
