@@ -69,7 +69,7 @@ namespace HIPAAReportGenerator
 
             // Tracked so Dispose closes it; the returned stream can't be used after this generator
             // is disposed.
-            Streams.AddRange(new[] {file});
+            Streams.Add(file);
             return file;
         }
 
@@ -81,9 +81,9 @@ namespace HIPAAReportGenerator
         {
             // Both inputs keep their sections, so each document keeps its own page setup in the
             // result.
-            var srcs = new List<Source> { new Source(new WmlDocument(destMem.Length.ToString(), destMem), true), new Source(new WmlDocument(srcMem.Length.ToString(), srcMem), true) };
+            var sources = new List<Source> { new Source(new WmlDocument(destMem.Length.ToString(), destMem), true), new Source(new WmlDocument(srcMem.Length.ToString(), srcMem), true) };
 
-            var target = DocumentBuilder.BuildDocument(srcs);
+            var target = DocumentBuilder.BuildDocument(sources);
 
             var finalMem = new MemoryStream();
 
@@ -97,18 +97,18 @@ namespace HIPAAReportGenerator
         /// <summary>
         /// The documents are joined in array order, each keeping its sections.
         /// </summary>
-        public MemoryStream MergeWordFiles(params MemoryStream[] sts)
+        public MemoryStream MergeWordFiles(params MemoryStream[] streams)
         {
-            var srcs = sts.Select(st => new Source(new WmlDocument(st.Length.ToString(), st), true)).ToList();
+            var sources = streams.Select(stream => new Source(new WmlDocument(stream.Length.ToString(), stream), true)).ToList();
 
-            var target = DocumentBuilder.BuildDocument(srcs);
+            var target = DocumentBuilder.BuildDocument(sources);
 
             var finalMem = new MemoryStream();
 
             target.WriteByteArray(finalMem);
 
-            Streams.AddRange(sts);
-            Streams.AddRange(new[] { finalMem });
+            Streams.AddRange(streams);
+            Streams.Add(finalMem);
             return finalMem;
         }
 
@@ -141,11 +141,11 @@ namespace HIPAAReportGenerator
             return sb.ToString();
         }
         
-        public MemoryStream GenerateExcel(Dictionary<string, DataTable> errors, Template t = Template.ComplianceCheckSummary)
+        public MemoryStream GenerateExcel(Dictionary<string, DataTable> errors, Template template = Template.ComplianceCheckSummary)
         {
             MemoryStream file = null;
 
-            switch (t)
+            switch (template)
             {
                 case Template.ComplianceCheckSummary:
                     file = EmbeddedResourcesServices.GetFileStream("HIPAAsuite compliance check summary.xlsx");
@@ -154,7 +154,7 @@ namespace HIPAAReportGenerator
                     file = EmbeddedResourcesServices.GetFileStream("HIPAAsuite additional reporting 835.xlsx");
                     break;
                 default:
-                    throw new ArgumentOutOfRangeException(nameof(t), t, null);
+                    throw new ArgumentOutOfRangeException(nameof(template), template, null);
             }
 
             // Changes are written back into the stream when the document is disposed at the end of
@@ -200,7 +200,7 @@ namespace HIPAAReportGenerator
                 first.Remove();
             }
 
-            Streams.AddRange(new[] { file });
+            Streams.Add(file);
             return file;
         }
 

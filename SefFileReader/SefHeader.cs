@@ -17,8 +17,7 @@ namespace SefFileReader
             // A missing ".INI" line or a line after it fails here rather than leaving an empty
             // header.
             if (!match.Success) throw new Exception("Couldn't find ini segment in the the file header!");   
-            // Fields are comma separated and the field at index 1 is never read; "A,,B" gives
-            // Agency "B"... rather, index 2 is "B".
+            // Fields are comma separated and the field at index 1 is never read.
             string[] header = match.Groups[1].Value.Split(',');
             // Split always returns at least one element, so Name is always set, possibly to an
             // empty string.

@@ -65,7 +65,7 @@ namespace HIPAAReportGenerator.Structure.Objects
         public string TotalDependentsCount { get; private set; }
         public string DTPs { get; private set; }
 
-        public AdvancedReporting834(DataTable members, string fileName, string transactionType, string usedSef, string ediVersion, string processingDate, string reference, string purpose, string interchangeCount, string functionalGroupCount, string transactionCount, string payerName, string payerId, string sponsorName, string sponsorId, string tpaName, string tpaid, string totalSegmentCount, string membersCount, string subscribersCount, string subscribersWithDependentsCount, string subscribersWithoutDependentsCount, string totalDependentsCount, string dtps) : base(null, fileName, transactionType, usedSef, ediVersion, processingDate)
+        public AdvancedReporting834(DataTable members, string fileName, string transactionType, string usedSef, string ediVersion, string processingDate, string reference, string purpose, string interchangeCount, string functionalGroupCount, string transactionCount, string payerName, string payerId, string sponsorName, string sponsorId, string tpaName, string tpaId, string totalSegmentCount, string membersCount, string subscribersCount, string subscribersWithDependentsCount, string subscribersWithoutDependentsCount, string totalDependentsCount, string dtps) : base(null, fileName, transactionType, usedSef, ediVersion, processingDate)
         {
             Members = members;
             Reference = reference;
@@ -78,7 +78,7 @@ namespace HIPAAReportGenerator.Structure.Objects
             SponsorName = sponsorName;
             SponsorId = sponsorId;
             TpaName = tpaName;
-            TpaId = tpaid;
+            TpaId = tpaId;
             TotalSegmentCount = totalSegmentCount;
             MembersCount = membersCount;
             SubscribersCount = subscribersCount;

@@ -37,10 +37,10 @@ namespace SefFileReader.SefFileReader.KnownSegments
             // Counts openings up to the first closing, then takes that many closings, and one more
             // while the range holds more openings; "[a[b]c]" from 0 gives 2 openings and returns
             // the whole string, as does "[a[b][c]d]". Missing a closing makes Substring throw.
-            var cntChars = input.Substring(startIndex,input.IndexOf(closing,startIndex) - startIndex+1).Count(c => c.Equals(opening));
-            var closingIndex = input.IndexOfNth(closing, startIndex, cntChars);
-            while (input.OccurancesAtRange(startIndex, closingIndex + 1, opening) > cntChars)
-                closingIndex = input.IndexOfNth(closing, startIndex, ++cntChars);
+            var openingCount = input.Substring(startIndex,input.IndexOf(closing,startIndex) - startIndex+1).Count(c => c.Equals(opening));
+            var closingIndex = input.IndexOfNth(closing, startIndex, openingCount);
+            while (input.OccurancesAtRange(startIndex, closingIndex + 1, opening) > openingCount)
+                closingIndex = input.IndexOfNth(closing, startIndex, ++openingCount);
             return input.Substring(startIndex, closingIndex +1 - startIndex);
         }
 
