@@ -55,7 +55,7 @@ namespace ComplianceEditorBase
             var parser = new LazyParserLite(commonHandler, 512);
             // Blocks on the async parse, so parser exceptions surface unwrapped rather than as an
             // AggregateException.
-            var result = parser.Parse(path).GetAwaiter().GetResult();
+            parser.Parse(path).GetAwaiter().GetResult();
 
             var fileDumpLocation = Path.Combine(settings.OutputDirectoryForBatching, commonHandler.FileName);
             // CreateDirectory does nothing if the folder already exists, so rerunning writes into
@@ -78,9 +78,9 @@ namespace ComplianceEditorBase
             foreach (var interchange in commonHandler.Interchanges)
             {
                 if (debug) Console.WriteLine($"Processing interchange #: {interchange.ISA.InterchangeControlNumber}");
-                var tss = interchange.FunctionalGroups.SelectMany(fg => fg.TransactionSets).ToList();
+                var transactionSets = interchange.FunctionalGroups.SelectMany(fg => fg.TransactionSets).ToList();
 
-                var batches = FileSplitter.BuildAndBatchTransactionSets(tss, interchange, settings.UpdateICN, settings.UpdateFGCN, settings.UpdateTSCN, settings.BatchSize);
+                var batches = FileSplitter.BuildAndBatchTransactionSets(transactionSets, interchange, settings.UpdateICN, settings.UpdateFGCN, settings.UpdateTSCN, settings.BatchSize);
 
                 foreach (var batch in batches)
                 {

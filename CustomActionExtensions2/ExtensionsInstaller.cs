@@ -135,11 +135,11 @@ namespace CustomActionExtensions2
                 // The icon key is reopened writable by full path; the handle CreateSubKey returned
                 // is closed at once. If that fails, the icon is silently left unset and
                 // registration continues.
-                RegistryKey deIconValues = topKey.OpenSubKey(@"Software\Classes\" + appId + @"\DefaultIcon", true);
-                if (deIconValues != null)
+                RegistryKey defaultIconKey = topKey.OpenSubKey(@"Software\Classes\" + appId + @"\DefaultIcon", true);
+                if (defaultIconKey != null)
                 {
-                    deIconValues.SetValue("", targetDir + "256x256-icon.ico");
-                    deIconValues.Close();
+                    defaultIconKey.SetValue("", targetDir + "256x256-icon.ico");
+                    defaultIconKey.Close();
                 }
             
                 EdiFileAssociation.CreateSubKey(@"shell\open\command")?.Close();

@@ -29,7 +29,7 @@ namespace EdiComplianceEditor
             Application.EnableVisualStyles();
         }
 
-        public void ReportProgress(int p)
+        public void ReportProgress(int percent)
         {
             // Reports are ignored while the bar is in Marquee style, which is how the constructor
             // leaves it.
@@ -49,9 +49,9 @@ namespace EdiComplianceEditor
                     {
                         if (progressBar1.Maximum != 100)
                             progressBar1.Maximum = 100;
-                        progressBar1.Value = p;
+                        progressBar1.Value = percent;
 
-                        label1.Text = string.Format("Running compliance checking and generating reports... {0}% ; estimating time left{1}", p, new string(Enumerable.Repeat('.', (DateTime.Now - start).Seconds).ToArray()));
+                        label1.Text = string.Format("Running compliance checking and generating reports... {0}% ; estimating time left{1}", percent, new string(Enumerable.Repeat('.', (DateTime.Now - start).Seconds).ToArray()));
 
                     }));
                 }
@@ -59,18 +59,18 @@ namespace EdiComplianceEditor
                 {
                     this.Invoke(new MethodInvoker(() =>
                     {
-                        progressBar1.Value = p;
-                        // Time left is (100 - p) divided by the percent per second. For example,
-                        // 25% after 20 s is 1.25%/s, and 75 / 1.25 gives 60 s, shown as "1 minutes
-                        // 0 seconds".
-                        int estimated = (int)((100 - p) / ((double)p / (DateTime.Now - start).TotalSeconds));
+                        progressBar1.Value = percent;
+                        // Time left is (100 - percent) divided by the percent per second. For
+                        // example, 25% after 20 s is 1.25%/s, and 75 / 1.25 gives 60 s, shown as "1
+                        // minutes 0 seconds".
+                        int estimated = (int)((100 - percent) / ((double)percent / (DateTime.Now - start).TotalSeconds));
                         string estimatedStr;
                         if (estimated >= 60)
                             estimatedStr = string.Format("{0} minutes {1} seconds", estimated / 60, estimated % 60);
                         else
                             estimatedStr = string.Format("{0} seconds", estimated);
 
-                        label1.Text = string.Format("Running compliance checking and generating reports... {0}% ; estimated time left {1}", p, estimatedStr);
+                        label1.Text = string.Format("Running compliance checking and generating reports... {0}% ; estimated time left {1}", percent, estimatedStr);
                     }));
                 }
             }
@@ -83,9 +83,10 @@ namespace EdiComplianceEditor
         }
 
         /// <summary>
-        /// This is the count-based variant: c of a items are done, and a becomes the bar maximum.
+        /// This is the count-based variant: done of total items are finished, and total becomes the
+        /// bar maximum.
         /// </summary>
-        public void ReportProgress(int c, int a)
+        public void ReportProgress(int done, int total)
         {
             if (progressBar1.Style == ProgressBarStyle.Marquee)
                 return;
@@ -98,22 +99,22 @@ namespace EdiComplianceEditor
                 {
                     this.Invoke(new MethodInvoker(() =>
                     {
-                        // Maximum is set before Value, so c is checked against the new total.
-                        if (progressBar1.Maximum != a)
-                            progressBar1.Maximum = a;
-                        progressBar1.Value = c;
-                        label1.Text = string.Format("Running compliance checking and generating reports.. ({0}/{1}); estimating time left{2}", c, a, new string(Enumerable.Repeat('.', (DateTime.Now - start).Seconds).ToArray()));
+                        // Maximum is set before Value, so done is checked against the new total.
+                        if (progressBar1.Maximum != total)
+                            progressBar1.Maximum = total;
+                        progressBar1.Value = done;
+                        label1.Text = string.Format("Running compliance checking and generating reports.. ({0}/{1}); estimating time left{2}", done, total, new string(Enumerable.Repeat('.', (DateTime.Now - start).Seconds).ToArray()));
                     }));
                 }
                 else
                 {
                     this.Invoke(new MethodInvoker(() =>
                     {
-                        if (progressBar1.Maximum != a)
-                            progressBar1.Maximum = a;
-                        // Time left is (a - c) divided by items per second, plus a fixed 5 s. For
-                        // example, 30 of 120 after 15 s is 2/s, and 90 / 2 + 5 gives 50 s.
-                        int estimated = (int)(((double)(a - c)) / ((double)c / (DateTime.Now - start).TotalSeconds)) + 5;
+                        if (progressBar1.Maximum != total)
+                            progressBar1.Maximum = total;
+                        // Time left is (total - done) divided by items per second, plus a fixed 5 s.
+                        // For example, 30 of 120 after 15 s is 2/s, and 90 / 2 + 5 gives 50 s.
+                        int estimated = (int)((total - done) / ((double)done / (DateTime.Now - start).TotalSeconds)) + 5;
 
                         string estimatedStr;
                         if (estimated >= 60)
@@ -121,8 +122,8 @@ namespace EdiComplianceEditor
                         else
                             estimatedStr = string.Format("{0} seconds", estimated);
 
-                        progressBar1.Value = c;
-                        label1.Text = string.Format("Running compliance checking and generating reports... ({0}/{1}); estimated time left {2}", c, a, estimatedStr);
+                        progressBar1.Value = done;
+                        label1.Text = string.Format("Running compliance checking and generating reports... ({0}/{1}); estimated time left {2}", done, total, estimatedStr);
                     }));
                 }
             }

@@ -81,7 +81,7 @@ namespace EdiComplianceEditor
 
                 LogUtil.FormIsVisible = true;
                 Mutex mutex;
-                var res = true;
+                var createdNew = true;
                 try
                 {
                     // A type-initialization failure ends the run with -1 before the license and
@@ -94,10 +94,10 @@ namespace EdiComplianceEditor
                     return -1;
                 }
                 ProgramUtil.SetDefaultAppSettings(EdiEditorLog.Instance);
-                // res is false when another process already holds this named mutex. Only the
+                // createdNew is false when another process already holds this named mutex. Only the
                 // windowed branch checks it, so command-line runs go ahead alongside an open
                 // editor.
-                mutex = new Mutex(true, "HIPAAComplianceEditor", out res);
+                mutex = new Mutex(true, "HIPAAComplianceEditor", out createdNew);
                 License = ProgramLicenseCreator.LicenseComplianceEditor(EdiEditorLog.Instance,
                     RegistryUtil.GetRegistryWrapper());
                 var licenseChecker = new ProgramLicenseChecker(License, !LogUtil.FormIsVisible,
@@ -151,7 +151,7 @@ namespace EdiComplianceEditor
                 else if (LogUtil.FormIsVisible)
                 {
                     // The single-instance rule is enforced only for the windowed editor.
-                    if (!res)
+                    if (!createdNew)
                     {
                         HIPAAMessageBox.ShowWarning("Another instance of HIPAA Compliance Editor is already running.", "");
                         return -1;

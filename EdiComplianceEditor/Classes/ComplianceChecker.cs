@@ -32,7 +32,7 @@ namespace EdiComplianceEditor.Classes
         public char _elementSeparatorChar;
         public string _segmentTerminator;
         public string _compositeSeparator;
-        public int uniqueWarningsCount;
+        public int warningsCount;
         public string Length;
         private readonly RegistryBase _reg;
         public ComplianceChecker(string filePath, string shortFileName)
@@ -45,9 +45,9 @@ namespace EdiComplianceEditor.Classes
             _text = new StringBuilder();
             // Each parsed segment is rejoined with the element separator and appended as its own
             // line, so _text holds one segment per line.
-            handler.SegmentParsedEvent += delegate (string[] Segment, int LineNumber, int SegmentOffset, SegmentStandard segment)
+            handler.SegmentParsedEvent += delegate (string[] elements, int lineNumber, int segmentOffset, SegmentStandard segmentStandard)
             {
-                _text.AppendLine(string.Join(handler.ES.ToString(), Segment));
+                _text.AppendLine(string.Join(handler.ES.ToString(), elements));
             };
             Warnings = new DataTable(shortFileName);
             Warnings.Columns.Add("Line", typeof(string));
@@ -56,7 +56,7 @@ namespace EdiComplianceEditor.Classes
             Warnings.Columns.Add("SubElement", typeof(string));
             Warnings.Columns.Add("Loop", typeof(string));
             Warnings.Columns.Add("ErrorMessage", typeof(string));
-            uniqueWarningsCount = 0;
+            warningsCount = 0;
             _reg = RegistryBase.GetInstance("HIPAAComplianceEditor");
         }
 
@@ -92,7 +92,7 @@ namespace EdiComplianceEditor.Classes
                             continue;
                         // This counts every error across all interchanges, including repeated
                         // ones.
-                        uniqueWarningsCount++;
+                        warningsCount++;
                         // These defaults remain for any error that is not a subfield, field or
                         // segment error, with -1 meaning no location.
                         int line = -1;

@@ -37,7 +37,7 @@ namespace EdiComplianceEditor.Classes
 				return;
 			}
 
-			if (settings.BooleanValue("dontGenerateForValidFiles") == true)
+			if (settings.BooleanValue("dontGenerateForValidFiles"))
 			{
 				// This removes entries from the caller's list itself, so files without warnings
 				// also vanish from the caller's collection. If every file is valid, the list may
@@ -72,7 +72,7 @@ namespace EdiComplianceEditor.Classes
 							// Only the first functional group of the first interchange sets the
 							// header type and version. Other groups in the same file are not
 							// reflected, and a missing handler leaves both values null.
-							FunctionalGroup functionalGroup = ((HIPAAsuite.Data.CommonEDIHandler)cc?.parser?.Handler)?.Interchanges?.FirstOrDefault()?.FunctionalGroups?.FirstOrDefault();
+							FunctionalGroup functionalGroup = cc?.parser?.Handler?.Interchanges?.FirstOrDefault()?.FunctionalGroups?.FirstOrDefault();
 							Dictionary<string, string> headerDictionary = new()
 							{
 								{ "[[filename]]", cc.ShortFileName },
@@ -92,13 +92,13 @@ namespace EdiComplianceEditor.Classes
 					}
 					else
 					{
-						using NativeOpenXMLReportGenerator nativeOpenXMLReportGenerator1 = new();
+						using NativeOpenXMLReportGenerator nativeOpenXMLReportGenerator = new();
 
 						List<MemoryStream> memoryStreams = new();
 
 						foreach (ComplianceChecker cc in ComplianceCheckers)
 						{
-							FunctionalGroup functionalGroup = ((HIPAAsuite.Data.CommonEDIHandler)cc?.parser?.Handler)?.Interchanges?.FirstOrDefault()?.FunctionalGroups?.FirstOrDefault();
+							FunctionalGroup functionalGroup = cc?.parser?.Handler?.Interchanges?.FirstOrDefault()?.FunctionalGroups?.FirstOrDefault();
 							Dictionary<string, string> headerDictionary = new()
 							{
 								{ "[[filename]]", cc.ShortFileName },
@@ -109,13 +109,13 @@ namespace EdiComplianceEditor.Classes
 								{ "[[number-of-errors]]", cc.Warnings.Rows.Count.ToString() }
 							};
 
-							memoryStreams.Add(nativeOpenXMLReportGenerator1.GenerateWord(headerDictionary, cc.Warnings));
+							memoryStreams.Add(nativeOpenXMLReportGenerator.GenerateWord(headerDictionary, cc.Warnings));
 						}
 
-						MemoryStream mergedMemoryStream = nativeOpenXMLReportGenerator1.MergeWordFiles(memoryStreams.ToArray());
+						MemoryStream mergedMemoryStream = nativeOpenXMLReportGenerator.MergeWordFiles(memoryStreams.ToArray());
 						// Combined outputs are named by the current time at second resolution with
 						// a 12-hour clock. Two runs in the same second overwrite each other.
-						nativeOpenXMLReportGenerator1.SaveFile(mergedMemoryStream, Path.Combine(output, $"{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss-tt")}.docx"));
+						nativeOpenXMLReportGenerator.SaveFile(mergedMemoryStream, Path.Combine(output, $"{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss-tt")}.docx"));
 					}
 				}
 

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace HIPAAsuite.Data
 {
-    public delegate void SegmentParsedEventHandler(string[] Segment, int LineNumber, int SegmentOffset, SegmentStandard segment);
+    public delegate void SegmentParsedEventHandler(string[] elements, int lineNumber, int segmentOffset, SegmentStandard segmentStandard);
 
     /// <summary>
     /// Collects what a parser read: the interchanges, the file name and the element separator, with an event per segment
