@@ -23,13 +23,13 @@ namespace HIPAAsuite.AuroraParser.Helpers
         /// <summary>
         /// One complete interchange for every batchSize transaction sets.
         /// </summary>
-        public static IEnumerable<string> BuildAndBatchTransactionSets(List<TransactionSet> tss, Interchange interchange, bool updateICN, bool updateFGCN, bool updateTSCN, int batchSize)
+        public static IEnumerable<string> BuildAndBatchTransactionSets(List<TransactionSet> transactionSets, Interchange interchange, bool updateICN, bool updateFGCN, bool updateTSCN, int batchSize)
         {
             var numbers = new ControlNumbers();
             batchSize = Math.Max(batchSize, 1);
-            for (int i = 0; i < tss.Count; i += batchSize)
+            for (int i = 0; i < transactionSets.Count; i += batchSize)
             {
-                yield return BuildInterchange(interchange, tss.Skip(i).Take(batchSize).Select(ts => (ts, ts.Segments)), numbers, updateICN, updateFGCN, updateTSCN);
+                yield return BuildInterchange(interchange, transactionSets.Skip(i).Take(batchSize).Select(ts => (ts, ts.Segments)), numbers, updateICN, updateFGCN, updateTSCN);
             }
         }
 
@@ -68,9 +68,9 @@ namespace HIPAAsuite.AuroraParser.Helpers
             foreach (var interchange in interchanges)
             {
                 var invalidSegments = ValidateInterchange(interchange);
-                var tss = interchange.FunctionalGroups.SelectMany(fg => fg.TransactionSets).ToList();
-                var good = tss.Where(ts => !ts.Segments.Any(invalidSegments.Contains)).Select(ts => (ts, ts.Segments)).ToList();
-                var bad = tss.Where(ts => ts.Segments.Any(invalidSegments.Contains)).Select(ts => (ts, ts.Segments)).ToList();
+                var transactionSets = interchange.FunctionalGroups.SelectMany(fg => fg.TransactionSets).ToList();
+                var good = transactionSets.Where(ts => !ts.Segments.Any(invalidSegments.Contains)).Select(ts => (ts, ts.Segments)).ToList();
+                var bad = transactionSets.Where(ts => ts.Segments.Any(invalidSegments.Contains)).Select(ts => (ts, ts.Segments)).ToList();
                 if (good.Count > 0)
                     compliant.Append(BuildInterchange(interchange, good, numbers, updateICN, updateFGCN, updateTSCN));
                 if (bad.Count > 0)
